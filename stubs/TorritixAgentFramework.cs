@@ -15,11 +15,9 @@ namespace Torritix.UnifiedAgent.Common
 {
     public class UnifiedAgentConfig
     {
-        private readonly Guid agentGuid;
-
+        //The stand-in has no use for the agent's guid
         public UnifiedAgentConfig(Guid agentGuid, Guid userProcessMutexGuid)
         {
-            this.agentGuid = agentGuid;
             UserProcessMutexGuid = userProcessMutexGuid;
         }
 
